@@ -529,7 +529,7 @@ namespace OggReaderForiTunes
 														AddErrorMessage(errorList,"トラック番号の記述形式は未知の形式です",path);
 													}
 												}
-											} catch(InvalidCastException) {
+											} catch(FormatException) {
 												AddErrorMessage(errorList,"トラック番号を変換できません",path);
 											}	
 										}
@@ -570,7 +570,7 @@ namespace OggReaderForiTunes
 											// "2004-05-01" gives 2004.
 											track.Year=Convert.ToInt16(tag.Date.Substring(0,4));
 										}
-									} catch(InvalidCastException) {
+									} catch(FormatException) {
 										AddErrorMessage(errorList,"DateをYearに変換できません",path);
 									}
 								}

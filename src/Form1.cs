@@ -497,7 +497,9 @@ namespace OggReaderForiTunes
 						break;
 					}
 					IITTrack track = LibPlaylist.Tracks[i];
-					string path=(track as IITFileOrCDTrack).Location;
+					// A track that is no file or CD track, such as a URL entry, gets an empty path,
+					// which is neither read nor deleted below.
+					string path=track is IITFileOrCDTrack ? (track as IITFileOrCDTrack).Location : "";
 					stepDelegate sdlg = new stepDelegate(Step);
 					this.Invoke(sdlg,new object[] {path});
 					bool ovr=checkBoxOverride.Checked;
@@ -571,6 +573,8 @@ namespace OggReaderForiTunes
 											track.Year=Convert.ToInt16(tag.Date.Substring(0,4));
 										}
 									} catch(FormatException) {
+										AddErrorMessage(errorList,"DateをYearに変換できません",path);
+									} catch(ArgumentOutOfRangeException) {
 										AddErrorMessage(errorList,"DateをYearに変換できません",path);
 									}
 								}
@@ -650,11 +654,18 @@ namespace OggReaderForiTunes
 		/// </summary>
 		private void Form1_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
 		{
+			// A run still going is stopped as the 中止 button stops it, so the worker touches no
+			// closed window and playback resumes.
+			if(starting) {
+				button1_Click(sender,e);
+			}
 			//save window position & options
 			IniFile ini=new IniFile("OggTagReaderforiTunes.ini");
 			ini.Section="Application";
-			ini.WriteInteger("Left",this.Left);
-			ini.WriteInteger("Top",this.Top);
+			// A minimized window stands off the screen, so its restored place is kept.
+			Rectangle bounds=this.WindowState==FormWindowState.Minimized ? this.RestoreBounds : this.Bounds;
+			ini.WriteInteger("Left",bounds.Left);
+			ini.WriteInteger("Top",bounds.Top);
 			ini.Section="UpdateOption";
 			ini.WriteBool("Album",checkBoxAlbum.Checked);
 			ini.WriteBool("Artist",checkBoxArtist.Checked);

@@ -86,15 +86,16 @@ namespace OggReaderForiTunes.Tests {
 			string form = Copy("form.ogg");
 			File.WriteAllText("text.ogg", "not an Ogg file");
 			File.WriteAllLines("iTunesLibrary.txt", new string[] {
-				tagged + "\tOld\t\t\t\t\t\t1", "\tGone", zip, form, Path.Combine(Folder, "text.ogg") });
+				tagged + "\tOld\t\t\t\t\t\t1", "\tGone", "http://radio/stream\tRadio", zip, form, Path.Combine(Folder, "text.ogg") });
 			Form1 window = Open();
 			Find<CheckBox>(window, "checkBoxDel").Checked = true;
 			Assert.Equal("Pause" + Environment.NewLine + "Resume" + Environment.NewLine, Run(window));
 			window.Close();
 			string[] library = Library();
-			Assert.Equal(4, library.Length);
+			Assert.Equal(5, library.Length);
 			Assert.Equal(tagged + "\tTitle テスト\tArtist A\tAlbum B\tRock\tHello\t2004\t3\t12", library[0]);
-			Assert.Equal(zip, library[1]);
+			Assert.Equal("http://radio/stream\tRadio", library[1]);
+			Assert.Equal(zip, library[2]);
 			Assert.Equal(new string[] {
 				"トラック番号の記述形式は未知の形式です(" + form + ")",
 				"OggVorbisファイルとして開けませんでした(" + Path.Combine(Folder, "text.ogg") + ")" },
@@ -135,7 +136,18 @@ namespace OggReaderForiTunes.Tests {
 			button.PerformClick();
 			Assert.Equal("中止しました", Find<Label>(window, "label2").Text);
 			Assert.Equal("実行する", button.Text);
-			window.Close();
+			// Closing the window stops a run as well, and playback resumes.
+			button.PerformClick();
+			WaitFor(() => button.Text == "中止");
+			TextWriter console = Console.Out;
+			StringWriter output = new StringWriter();
+			Console.SetOut(output);
+			try {
+				window.Close();
+			} finally {
+				Console.SetOut(console);
+			}
+			Assert.Equal("Resume" + Environment.NewLine, output.ToString());
 			Assert.Equal(tagged, Library()[library.Length - 1]);
 		}
 

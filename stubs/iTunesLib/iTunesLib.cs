@@ -2,8 +2,9 @@
 // the members that the program calls. Its library is the file iTunesLibrary.txt in the current
 // folder, read when iTunesAppClass is created: one track a line, tab-separated, Location, Name,
 // Artist, Album, Genre, Comment, Year, TrackNumber, TrackCount. An empty text field is null (an
-// empty Location is a track whose file is gone), an empty number is 0. Each property set and each
-// Delete writes the whole library back to the file. Pause and Resume print their names.
+// empty Location is a track whose file is gone; one holding "://" is a URL track, no file or CD
+// track), an empty number is 0. Each property set and each Delete writes the whole library back to
+// the file. Pause and Resume print their names.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -50,8 +51,9 @@ namespace iTunesLib {
 		public iTunesAppClass() {
 			if(File.Exists(FileName)) {
 				foreach(string line in File.ReadAllLines(FileName)) {
+					string[] fields = line.Split('\t');
 					if(line.Length > 0) {
-						tracks.Add(new Track(this, line.Split('\t')));
+						tracks.Add(fields[0].Contains("://") ? new Track(this, fields) : new FileTrack(this, fields));
 					}
 				}
 			}
@@ -84,7 +86,7 @@ namespace iTunesLib {
 		}
 	}
 
-	internal class Track : IITFileOrCDTrack {
+	internal class Track : IITTrack {
 		private iTunesAppClass library;
 		internal string[] Fields = new string[9];
 
@@ -118,6 +120,11 @@ namespace iTunesLib {
 
 		public void Delete() {
 			library.Delete(this);
+		}
+	}
+
+	internal class FileTrack : Track, IITFileOrCDTrack {
+		internal FileTrack(iTunesAppClass library, string[] fields) : base(library, fields) {
 		}
 	}
 }

@@ -32,21 +32,30 @@ namespace OggReaderForiTunes.Tests {
 		}
 
 		/// <summary>
-		/// Clicks 実行する and waits for the run to end; returns what the stand-in printed.
+		/// Returns what the stand-in printed while the action ran.
 		/// </summary>
-		private static string Run(Form1 form) {
+		private static string Printed(Action action) {
 			TextWriter console = Console.Out;
 			StringWriter output = new StringWriter();
 			Console.SetOut(output);
 			try {
-				Find<Button>(form, "button1").PerformClick();
-				WaitFor(() => Find<Label>(form, "label2").Text == "完了しました");
-				// The worker writes log.txt after the end shows.
-				((Thread)typeof(Form1).GetField("workThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).Join();
+				action();
 			} finally {
 				Console.SetOut(console);
 			}
 			return output.ToString();
+		}
+
+		/// <summary>
+		/// Clicks 実行する and waits for the run to end; returns what the stand-in printed.
+		/// </summary>
+		private static string Run(Form1 form) {
+			return Printed(() => {
+				Find<Button>(form, "button1").PerformClick();
+				WaitFor(() => Find<Label>(form, "label2").Text == "完了しました");
+				// The worker writes log.txt after the end shows.
+				((Thread)typeof(Form1).GetField("workThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).Join();
+			});
 		}
 
 		/// <summary>
@@ -139,15 +148,7 @@ namespace OggReaderForiTunes.Tests {
 			// Closing the window stops a run as well, and playback resumes.
 			button.PerformClick();
 			WaitFor(() => button.Text == "中止");
-			TextWriter console = Console.Out;
-			StringWriter output = new StringWriter();
-			Console.SetOut(output);
-			try {
-				window.Close();
-			} finally {
-				Console.SetOut(console);
-			}
-			Assert.Equal("Resume" + Environment.NewLine, output.ToString());
+			Assert.Equal("Resume" + Environment.NewLine, Printed(window.Close));
 			Assert.Equal(tagged, Library()[library.Length - 1]);
 		}
 

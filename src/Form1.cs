@@ -606,8 +606,8 @@ namespace OggReaderForiTunes
 				// in code page 932, even when the run was stopped.
 				using(FileStream fs=new FileStream("log.txt",FileMode.Create)) {
 					using(StreamWriter sw=new StreamWriter(fs,Encoding.GetEncoding(932))) {
-						foreach(string sw1 in errorList) {
-							sw.WriteLine(sw1);
+						foreach(string message in errorList) {
+							sw.WriteLine(message);
 						}
 						sw.Close();
 						fs.Close();

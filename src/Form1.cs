@@ -487,7 +487,7 @@ namespace OggReaderForiTunes
 		private void DoWork() {
 			try {
 				ArrayList Deleted = new ArrayList();
-				System.Collections.Generic.List<string> errorList = new System.Collections.Generic.List<string>();
+				List<string> errorList = new List<string>();
 				LibPlaylist=iTunesApp.LibraryPlaylist;
 				countDelegate dlg = new countDelegate(ResetCount);
 				this.Invoke(dlg,new object[] {LibPlaylist.Tracks.Count});
@@ -616,7 +616,7 @@ namespace OggReaderForiTunes
 			} catch(ThreadInterruptedException) {
 			}
 		}
-		private void AddErrorMessage(System.Collections.Generic.List<string> errorList, string message, string filename) {
+		private void AddErrorMessage(List<string> errorList, string message, string filename) {
 			errorList.Add(message+"("+filename+")");
 		}
 		private void ShowMessageBox(string title, string message, string filename) {
